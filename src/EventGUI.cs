@@ -1,0 +1,58 @@
+using UnityEngine;
+using System.Linq;
+
+// Holds what the HUD shows, for the host to draw.
+public class EventGUI : MonoBehaviour {
+	public static EventGUI SP;
+
+	public string eventText, eventAnnouncement, feedback, scoreTab;
+	public Color feedbackColor;
+	public Vector3 indicatorTarget;
+
+	string scoreTabHeader;
+	float feedbackTimeLeft;
+
+	void Awake()
+	{
+		SP = this;
+	}
+
+	public void SetScoreTabText(string text)
+	{
+		scoreTabHeader = text;
+	}
+
+	public void SetEventText(string text, object value = null)
+	{
+		eventText = text + value;
+	}
+
+	public void SetEventAnnouncement(string text)
+	{
+		eventAnnouncement = text;
+	}
+
+	public void ShowFeedback(string text, Color color, float seconds)
+	{
+		feedback = text;
+		feedbackColor = color;
+		feedbackTimeLeft = seconds;
+	}
+
+	void Update()
+	{
+		feedbackTimeLeft -= Time.deltaTime;
+		if (feedbackTimeLeft < 0) feedback = null;
+
+		BaseEvent currentEvent = EventManager.SP.currentEvent;
+		if (currentEvent == null) return;
+
+		indicatorTarget = currentEvent.GetIndicatorTarget();
+		scoreTab = scoreTabHeader;
+		foreach (PhotonPlayer p in PhotonNetwork.playerList.Where(p => p.customProperties["score"] != null).OrderByDescending(p => (float) p.customProperties["score"]))
+		{
+			string line = p.name + " " + currentEvent.FormatScore((float) p.customProperties["score"]);
+			scoreTab += "\n" + (p == EventManager.SP.markPlayerAsYellow ? "[ffff00]" + line : line);
+		}
+	}
+}
