@@ -142,10 +142,11 @@ public static class Program
 		Show("announcement", gui.eventAnnouncement);
 		Show("feedback", gui.feedback == null ? null : gui.feedback + " " + gui.feedbackColor);
 		Show("score tab", gui.scoreTab == null ? null : gui.scoreTab.Replace("\n", " | "));
-		Show("indicator", gui.indicatorTarget.ToString());
-		Show("colours", string.Join(", ", Object.FindObjectsOfType<Renderer>().Select(r => r.name + " " + r.sharedMaterial.color)));
+		Show("indicator", gui.indicatorTarget.magnitude == 0 ? null : gui.indicatorTarget.ToString());
+		Show("colours", string.Join(", ", Object.FindObjectsOfType<Renderer>().Where(r => !r.sharedMaterial.color.Equals(Color.white)).Select(r => r.name + " " + r.sharedMaterial.color)));
 		Show("money", GameManager.SP.money.ToString());
 		Show("achievements", string.Join(", ", Achievements.SP.unlocked));
+		Show("my properties", string.Join(", ", PhotonNetwork.player.customProperties.Keys.Cast<object>().Select(key => key + "=" + PhotonNetwork.player.customProperties[key])));
 		foreach (string rpc in PhotonNetwork.sent.Skip(rpcsPrinted)) Show("sent", rpc);
 		rpcsPrinted = PhotonNetwork.sent.Count;
 	}

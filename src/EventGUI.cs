@@ -7,10 +7,15 @@ public class EventGUI : MonoBehaviour {
 
 	public string eventText, eventAnnouncement, feedback, scoreTab;
 	public Color feedbackColor;
-	public Vector3 indicatorTarget;
 
 	string scoreTabHeader;
 	float feedbackTimeLeft;
+
+	// Where the arrow points: Vector3.zero for nowhere.
+	public Vector3 indicatorTarget
+	{
+		get { return EventManager.SP.currentEvent == null ? Vector3.zero : EventManager.SP.currentEvent.GetIndicatorTarget(); }
+	}
 
 	void Awake()
 	{
@@ -47,7 +52,6 @@ public class EventGUI : MonoBehaviour {
 		BaseEvent currentEvent = EventManager.SP.currentEvent;
 		if (currentEvent == null) return;
 
-		indicatorTarget = currentEvent.GetIndicatorTarget();
 		scoreTab = scoreTabHeader;
 		foreach (PhotonPlayer p in PhotonNetwork.playerList.Where(p => p.customProperties["score"] != null).OrderByDescending(p => (float) p.customProperties["score"]))
 		{

@@ -39,6 +39,7 @@ public class EventManager : MonoBehaviour {
 		{
 			GameManager.SP.money += currentEvent.GetPlayerReward();
 			BaseEvent.SetLocalProperty("inEvent", null);
+			BaseEvent.SetLocalProperty("score", null);
 			StopEventMusic();
 			Destroy(currentEvent);
 			currentEvent = null;
