@@ -97,6 +97,16 @@ public class RaceTests
 		Assert.Null(EventManager.SP.currentEvent);
 		Assert.Equal(Language.Get("SCORETAB_FINISH", "Game") + "\nbob 30.00\nme " + Language.Get("EVENT_NOFINISH", "Game"), EventGUI.SP.scoreTab);
 	}
+
+	[Fact]
+	public void AloneAWinShortensTheTimeLimitAndRunningOutLoses()
+	{
+		Program.Run(TextWriter.Null, "start Race", "cp 1", "cp 2", "cp 3", "cp 0", "wait 1", "start Race");
+		Assert.Equal(175, EventManager.SP.currentEvent.timeLeft);
+
+		Program.Execute("wait 176");
+		Assert.Equal(Language.Get("EVENT_LOST_SINGLEPLAYER", "Game"), EventGUI.SP.feedback);
+	}
 }
 
 public class TagTests
@@ -166,5 +176,18 @@ public class KingOfTheCrownTests
 		Program.Execute("wait 3");
 		Program.Execute("leave bob");
 		Assert.Equal(PhotonNetwork.player, Holder());
+	}
+
+	[Fact]
+	public void AClientAsksTheMasterForTheHolderAndIsAnsweredOnce()
+	{
+		Program.Run(TextWriter.Null, "join bob", "master bob", "start KingOfTheCrown");
+		Assert.NotNull(PhotonNetwork.player.customProperties["startRequest"]);
+		Program.Execute("newtarget bob bob");
+		Assert.Null(PhotonNetwork.player.customProperties["startRequest"]);
+		Assert.Equal("bob", Holder().name);
+
+		Program.Run(TextWriter.Null, "join bob", "start KingOfTheCrown", "prop bob startRequest 1", "wait 1");
+		Assert.Single(PhotonNetwork.sent, rpc => rpc.EndsWith(" to bob"));
 	}
 }
