@@ -48,11 +48,12 @@ public static class Program
 		AddCar(PhotonNetwork.player);
 
 		var track = new RaceCheckpoint[4];
+		var checkpointMaterial = new Material(); // one asset for all, as in the checkpoint prefab
 		for (int i = 0; i < track.Length; i++)
 		{
 			var checkpoint = new GameObject("Checkpoint" + i);
 			checkpoint.transform.position = new Vector3(100 * i, 0, 20);
-			checkpoint.AddComponent<Renderer>();
+			checkpoint.AddComponent<Renderer>().sharedMaterial = checkpointMaterial;
 			track[i] = checkpoint.AddComponent<RaceCheckpoint>();
 		}
 		for (int i = 0; i < track.Length; i++)

@@ -24,7 +24,7 @@ public class EventGUI : MonoBehaviour {
 
 	public void SetScoreTabText(string text)
 	{
-		scoreTabHeader = text;
+		scoreTab = scoreTabHeader = text;
 	}
 
 	public void SetEventText(string text, object value = null)

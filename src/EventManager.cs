@@ -30,6 +30,7 @@ public class EventManager : MonoBehaviour {
 		currentEvent = (BaseEvent) gameObject.AddComponent(eventType);
 		BaseEvent.SetLocalProperty("inEvent", true);
 		eventMusic = AudioManager.SP.PlaySound("eventmusic");
+		EventGUI.SP.SetScoreTabText(null); // the last event's tab stays up until the next one starts
 		currentEvent.EventStart();
 	}
 

@@ -8,7 +8,7 @@ public class RaceCheckpoint : MonoBehaviour {
 	public void SetColor(int state)
 	{
 		Color[] colors = { new Color(0.2f, 0.2f, 0.2f), Color.white, Color.green, Color.red };
-		GetComponent<Renderer>().sharedMaterial.color = colors[state + 1];
+		GetComponent<Renderer>().material.color = colors[state + 1];
 	}
 
 	// The whole loop that this checkpoint is on.

@@ -69,6 +69,7 @@ public class RaceTests
 			Assert.Equal(Position("Checkpoint" + (i + 1) % 4), EventGUI.SP.indicatorTarget);
 		}
 		Assert.Equal(Color.red, GameObject.Find("Checkpoint0").GetComponent<Renderer>().sharedMaterial.color);
+		Assert.Equal(new Color(0.2f, 0.2f, 0.2f), GameObject.Find("Checkpoint3").GetComponent<Renderer>().sharedMaterial.color);
 
 		Program.Execute("wait 1");
 		Program.Execute("cp 0");
@@ -83,6 +84,8 @@ public class RaceTests
 		Assert.Equal(Language.Get("SCORETAB_FINISH", "Game") + "\nme 3.00\nbob 50.00", EventGUI.SP.scoreTab);
 		Assert.NotNull(GameObject.Find("eventwon"));
 		Assert.Equal(14000, GameManager.SP.money);
+		Program.Execute("start Stunt");
+		Assert.Null(EventGUI.SP.scoreTab);
 	}
 
 	[Fact]
