@@ -189,13 +189,12 @@ public class Event_Race : BaseEvent {
 	{
 		if (currentScore > 5000)
 		{
-			float raceTime = 10000.0f - currentScore;
-			int score = (int) raceTime;
+			int finishTime = (int) (10000.0f - currentScore);
 			
-			if (score < 70)
+			if (finishTime < 70)
 			{
-				int score2 = 14 - (score)/5;
-				return score2 * 1000;
+				int score = 14 - finishTime/5;
+				return score * 1000;
 			}
 		}
 		
