@@ -126,10 +126,8 @@ public class Event_Tag : BaseEvent {
 			EventGUI.SP.ShowFeedback(feedback, new Color (0.5f, 1.0f, 0), 3.0f);
 			AudioManager.SP.PlaySound("tag");
 			
-			int[] newObjectsList = newObjectsTagged.ToArray();
-			
 			if (PhotonNetwork.connected)
-				photonView.RPC ("ObjectsClaimed", PhotonTargets.Others, comboScore, newObjectsList);
+				photonView.RPC ("ObjectsClaimed", PhotonTargets.Others, comboScore, newObjectsTagged.ToArray());
 		} else {
 
 			if (tooLowScore > 0)
@@ -148,7 +146,7 @@ public class Event_Tag : BaseEvent {
 		int nowStolen = 0;
 		foreach (int i in propsList)
 		{
-			if (i < 0 || i >= numStuntProps || i >= maxScore.Length || i >= allStuntProps.Count) continue;
+			if (i < 0 || i >= numStuntProps) continue;
 
 			if (newScore >= maxScore[i])
 			{
