@@ -58,8 +58,8 @@ public static class Program
 		}
 		for (int i = 0; i < track.Length; i++)
 		{
-			track[i].nextCheckpoint = track[(i + 1) % 4];
-			track[i].prevCheckpoint = track[(i + 3) % 4];
+			track[i].nextCheckpoint = track[(i + 1) % track.Length];
+			track[i].prevCheckpoint = track[(i + 3) % track.Length];
 		}
 		track[0].firstCheckpoint = true;
 		EventManager.SP.raceTracks = new[] { track[0] };
